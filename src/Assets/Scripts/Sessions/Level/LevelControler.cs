@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum LevelState
+{
+    Endless,
+    DailyChallenge
+}
+
+public class LevelControler : MonoBehaviour
+{
+}

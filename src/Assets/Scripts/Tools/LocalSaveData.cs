@@ -1,0 +1,5 @@
+public class LocalSaveData
+{
+    public static LocalSaveData instance = new LocalSaveData();
+    public LevelState GameMode;
+}
