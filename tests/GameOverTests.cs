@@ -120,8 +120,7 @@ public class GameOverTests
         string output = Play("daily 200 900 10 10 win");
         Assert.Contains("SkinCard: 新皮肤, SkinDay" + DateTime.Today.Day + "\n", output);
         Assert.Equal(1, ObscuredPrefs.GetInt("SKIN_DAY_" + DateTime.Today.Day));
-        Assert.Contains("coinRunText_Daily: 200\nboulonText_Daily: 10\n", output);
-        Assert.Contains("MidText: 5\nFullText: 10\n", output);
+        Assert.Contains("coinRunText_Daily: 200\nboulonText_Daily: 10\nCoinTotalText_Daily: 900\nMidText: 5\nFullText: 10\n", output);
         Assert.Contains("RestartBtn_daily: shown, clickable\nAdButton_daily: shown, clickable\n", output);
     }
 

@@ -483,7 +483,7 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
             coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
             coinRunText_Daily.text = PlanetTools.GetReadableInt(goldRun);
 
-            CoinTotalText.text =PlanetTools.GetReadableInt(goldRun);
+            CoinTotalText_Daily.text =PlanetTools.GetReadableInt(totalgold);
 
             if ( !m_skiped )
             {
