@@ -1,5 +1,5 @@
 // Stand-in for the FMOD audio engine (FMOD.Studio, FMODUnity): there is no sound device here, so nothing is heard;
-// the music's parameter is logged, so that what would play can be read.
+// the music's parameter and each start and stop of a created event are logged, so that what would play can be read.
 namespace FMOD.Studio
 {
     public enum STOP_MODE
@@ -12,12 +12,14 @@ namespace FMOD.Studio
     {
         internal string m_path;
 
-        public void start()
-        {
-        }
+        public void start() => UnityEngine.Debug.Log("FMOD: " + m_path + " playing");
 
         public void stop(STOP_MODE mode)
         {
+            if ( m_path != null )
+            {
+                UnityEngine.Debug.Log("FMOD: " + m_path + " stopped");
+            }
         }
 
         public void setParameterByName(string name, float value) => UnityEngine.Debug.Log("FMOD: " + m_path + " " + name + " " + value);

@@ -122,6 +122,7 @@ public class GameOverTests
         Assert.Equal(1, ObscuredPrefs.GetInt("SKIN_DAY_" + DateTime.Today.Day));
         Assert.Contains("coinRunText_Daily: 200\nboulonText_Daily: 10\nCoinTotalText_Daily: 900\nMidText: 5\nFullText: 10\n", output);
         Assert.Contains("RestartBtn_daily: shown, clickable\nAdButton_daily: shown, clickable\n", output);
+        Assert.True(output.LastIndexOf("Count_Lp_01 stopped") > output.LastIndexOf("Count_Lp_01 playing"));
     }
 
     [Theory]
@@ -175,6 +176,6 @@ public class GameOverTests
         ObscuredPrefs.SetInt("AdCleaner", 1);
         next.Play();
         Assert.DoesNotContain("rewarded", m_output.ToString());
-        Assert.Contains("View: shown\nBot: stopped\n", m_output.ToString());
+        Assert.Contains("View: hidden\nBot: continuing\n", m_output.ToString());
     }
 }

@@ -112,7 +112,7 @@ public class GameOverView : MonoBehaviour
         UnityEngine.Debug.Log((new StackTrace()).ToString());
         if (PurchaseSaver.HasAdCleaner() || AdUtils.getIsRemoveAd() )
         {
-            return;
+            ContinueAccepted();
         }
         else
         {
@@ -525,6 +525,7 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
                 yield return new WaitForSeconds(0.016666668f);
             }
 
+            xpSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
             if ( player.DailyCollectibleCount >= collectibleCount/2 )
             {
                 Stars[1].SetActive(true);
