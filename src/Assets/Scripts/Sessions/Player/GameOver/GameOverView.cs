@@ -12,7 +12,7 @@ public class GameOverView : MonoBehaviour
     public ToShopButton ShopButton;
     public GameObject AdButton;
     public GameObject BestRun;
-    UnityEngine.Vector2 m_defaultProgressGauge;
+    Vector2 m_defaultProgressGauge;
     public GameObject PanelRoot;
     public ParticleSystem FXBestDistance;
 
@@ -109,7 +109,7 @@ public class GameOverView : MonoBehaviour
     public void Continue()
     {
         UnityEngine.Debug.Log("CONTINUE "+this.gameObject.name);
-        UnityEngine.Debug.Log((new StackTrace()).ToString());
+        UnityEngine.Debug.Log(new StackTrace().ToString());
         if (PurchaseSaver.HasAdCleaner() || AdUtils.getIsRemoveAd() )
         {
             ContinueAccepted();
@@ -122,11 +122,11 @@ public class GameOverView : MonoBehaviour
 
     public void ContinueAccepted()
     {
-        UnityEngine.Debug.Log((new StackTrace()).ToString());
+        UnityEngine.Debug.Log(new StackTrace().ToString());
         this.gameObject.SetActive(false);
 
         m_player.OnContinue();
-        m_lootPanel = UnityEngine.MonoBehaviour.Instantiate<LootboxPanel>(LootPanelPrefab);
+        m_lootPanel = Instantiate(LootPanelPrefab);
         m_lootPanel.Initialise(m_player);
         m_lootPanel.forceAd = true;
         AudioControler.instance.PlayMusic("event:/MUSIC/MUS_Cosmobot_01"
@@ -168,18 +168,18 @@ public class GameOverView : MonoBehaviour
         BestRun.SetActive(false);
         ShopButton.Initialise(player);
         DeathReason.text = string.Empty;
-        m_lootPanel = UnityEngine.MonoBehaviour.Instantiate<LootboxPanel>(LootPanelPrefab);
+        m_lootPanel = Instantiate(LootPanelPrefab);
         m_lootPanel.Initialise(player);
         m_lootPanel.forceAd = true;
-        Challenge = UnityEngine.MonoBehaviour.Instantiate<ChallengeViewPanel>(Challenge);
+        Challenge = Instantiate(Challenge);
         Challenge.Initialise(player);
         CardRoot.SetActive(false);
         Stars[0].transform.localScale = 4f * Vector3.one;
         Stars[1].transform.localScale = 4f * Vector3.one;
         Stars[2].transform.localScale = 4f * Vector3.one;
-        Stars[0].GetComponent<Image>().color = new UnityEngine.Color(1f,1f,1f,0f);
-        Stars[1].GetComponent<Image>().color = new UnityEngine.Color(1f,1f,1f,0f);
-        Stars[2].GetComponent<Image>().color = new UnityEngine.Color(1f,1f,1f,0f);
+        Stars[0].GetComponent<Image>().color = new Color(1f,1f,1f,0f);
+        Stars[1].GetComponent<Image>().color = new Color(1f,1f,1f,0f);
+        Stars[2].GetComponent<Image>().color = new Color(1f,1f,1f,0f);
 
         for ( int i =0;i< Stars.Count;i++)
         {
@@ -319,7 +319,7 @@ public class GameOverView : MonoBehaviour
         MeterProgression.text = string.Empty;
         DeathRoot.transform.localScale = Vector3.zero;
         DeathRoot.GetComponent<CanvasGroup>().alpha = 0f;
-        DeathReason.color =  new UnityEngine.Color(1f,1f,1f,1f);
+        DeathReason.color =  new Color(1f,1f,1f,1f);
         if ( playcount > 1 )
         {
             var xpSound = FMODUnity.RuntimeManager.CreateInstance("event:/SD/UI/SFX_UI_Count_Lp_01");
@@ -463,7 +463,7 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
         TweenAlpha.AddTween(this.gameObject,0,1,0.2f);
         DeathRoot_Daily.transform.localScale = Vector3.zero;
         DeathRoot_Daily.GetComponent<CanvasGroup>().alpha = 0f;
-        DeathReason_Daily.color =  new UnityEngine.Color(1f,1f,1f,1f);
+        DeathReason_Daily.color =  new Color(1f,1f,1f,1f);
 
         if ( goldRun > 0 )
         {
@@ -506,7 +506,7 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
 
            
 
-            float collectibleRatio = (float)player.DailyCollectibleCount/(float)collectibleCount;
+            float collectibleRatio = (float)player.DailyCollectibleCount/collectibleCount;
 
             for ( int i = 0 ; i < 30 ; i++ )
             {
@@ -514,7 +514,7 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
                 ProgressGauge.sizeDelta = new Vector2(collectibleRatio*m_defaultProgressGauge.x*i/30f,m_defaultProgressGauge.y);
                 
 
-                if ( (int)(((float)i)/30*player.DailyCollectibleCount) >= collectibleCount/2 )
+                if ( (int)((float)i/30*player.DailyCollectibleCount) >= collectibleCount/2 )
                 {
                     Stars[1].SetActive(true);
                 }
@@ -563,7 +563,7 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
                     yield return new WaitForEndOfFrame();
                 }
                 
-                UnityEngine.MonoBehaviour.Destroy(this.CardLocker.gameObject);
+                Destroy(this.CardLocker.gameObject);
             }
             
         }
