@@ -299,6 +299,7 @@ namespace UnityEngine
         public float r, g, b, a;
 
         public Color(float r, float g, float b, float a) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
+        public static Color white => new Color(1f, 1f, 1f, 1f);
     }
 
     public struct Keyframe

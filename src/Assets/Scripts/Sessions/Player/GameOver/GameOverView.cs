@@ -319,7 +319,7 @@ public class GameOverView : MonoBehaviour
         MeterProgression.text = string.Empty;
         DeathRoot.transform.localScale = Vector3.zero;
         DeathRoot.GetComponent<CanvasGroup>().alpha = 0f;
-        DeathReason.color =  new Color(1f,1f,1f,1f);
+        DeathReason.color =  Color.white;
         if ( playcount > 1 )
         {
             var xpSound = FMODUnity.RuntimeManager.CreateInstance("event:/SD/UI/SFX_UI_Count_Lp_01");
@@ -463,7 +463,7 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
         TweenAlpha.AddTween(this.gameObject,0,1,0.2f);
         DeathRoot_Daily.transform.localScale = Vector3.zero;
         DeathRoot_Daily.GetComponent<CanvasGroup>().alpha = 0f;
-        DeathReason_Daily.color =  new Color(1f,1f,1f,1f);
+        DeathReason_Daily.color =  Color.white;
 
         if ( goldRun > 0 )
         {
@@ -695,13 +695,13 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
         FMODUnity.RuntimeManager.PlayOneShot("event:/SD/UI/SFX_UI_TutoBox_On_01");
         if (  LocalSaveData.instance.GameMode != LevelState.DailyChallenge )
         {
-            TweenScale.AddTween(this.DeathRoot,Vector3.one*0,Vector3.one,0.2f,TweenTools.GetBumpFrames());
+            TweenScale.AddTween(this.DeathRoot,Vector3.zero,Vector3.one,0.2f,TweenTools.GetBumpFrames());
             TweenAlpha.AddTween(this.DeathRoot.gameObject,0,1,0.2f);
         }
         else
         {
             DeathRoot_Daily.SetActive(true);
-            TweenScale.AddTween(this.DeathRoot_Daily,Vector3.one*0,Vector3.one,0.2f,TweenTools.GetBumpFrames());
+            TweenScale.AddTween(this.DeathRoot_Daily,Vector3.zero,Vector3.one,0.2f,TweenTools.GetBumpFrames());
             TweenAlpha.AddTween(this.DeathRoot_Daily.gameObject,0,1,0.2f);
         }
        
