@@ -332,7 +332,7 @@ public class GameOverView : MonoBehaviour
                 {
                     break;
                 }
-                yield return new WaitForSeconds(0.016666668f);
+                yield return new WaitForSeconds(1f/60f);
             }
             xpSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
             MeterProgression.text = PlanetTools.GetReadableInt(run)+" m";
@@ -373,7 +373,7 @@ public class GameOverView : MonoBehaviour
                 {
                     break;
                 }
-                yield return new WaitForSeconds(0.016666668f);
+                yield return new WaitForSeconds(1f/60f);
             }
 
             xpSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
@@ -403,7 +403,7 @@ public class GameOverView : MonoBehaviour
                 {
                     break;
                 }
-                yield return new WaitForSeconds(0.016666668f);
+                yield return new WaitForSeconds(1f/60f);
             }
 
             xpSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
@@ -477,7 +477,7 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
                 {
                     break;
                 }
-                yield return new WaitForSeconds(0.016666668f);
+                yield return new WaitForSeconds(1f/60f);
             }
 
             coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
@@ -522,7 +522,7 @@ IEnumerator AnimationRoutine_daily(Player player,int goldRun, int totalgold,int 
                 {
                     break;
                 }
-                yield return new WaitForSeconds(0.016666668f);
+                yield return new WaitForSeconds(1f/60f);
             }
 
             xpSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
